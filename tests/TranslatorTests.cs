@@ -54,19 +54,19 @@ public class TranslatorTests
 		new XMLToObject().PopulateObject(lib, "Person", xml, p);
 		Assert.Equal("Bob", p.Name);
 		Assert.Equal("keep", p.Note);
-		Assert.Equal(0, p.Age);
+		Assert.Equal(41, p.Age);
 
 		//the handler takes age over
 		XMLToObject x = new XMLToObject();
 		x.SetProperty += (o, name, v) =>
 		{
 			if (name != "Age") return false;
-			((Person)o).Age = int.Parse(v);
+			((Person)o).Age = -int.Parse(v);
 			return true;
 		};
 		p = new Person();
 		x.PopulateObject(lib, "Person", xml, p);
-		Assert.Equal(41, p.Age);
+		Assert.Equal(-41, p.Age);
 		Assert.Equal("Bob", p.Name);
 	}
 }

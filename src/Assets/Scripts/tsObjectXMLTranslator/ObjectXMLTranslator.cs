@@ -111,7 +111,7 @@ namespace tsObjectXmlTranslator
 						//let the local handle it instead, if it has a value and is set
 						if (!wasset && xpropval != null && i.CanWrite && xselect !=null)
 						{
-							walkthis.GetType().InvokeMember(i.Name, BindingFlags.SetProperty, null, walkthis, new object[] {xselect.Value});
+							walkthis.GetType().InvokeMember(i.Name, BindingFlags.SetProperty, null, walkthis, new object[] {Convert.ChangeType(xselect.Value, i.PropertyType)});
 						}
 					}
 					catch  {
