@@ -63,7 +63,7 @@ namespace tsObjectXmlTranslator
 		//default constructor
 		public XMLToObject()
 		{
-			//set a new Xml reader is defined
+			//set up a new xml reader
 			m_Reader = new XmlDocument();
 			m_Reader.XmlResolver = null;
 		}
@@ -189,7 +189,7 @@ namespace tsObjectXmlTranslator
 			//if no properties then ignore...this should never happen
 			if (pi == null)  {return;}
 
-			//loop all found selves and create them
+			//loop all found properties and write them
 			foreach (PropertyInfo i in pi)
 			{
 				//only build if the property is readable
