@@ -166,14 +166,9 @@ namespace tsObjectXmlTranslator
 			//jump to the start of the memory stream
 			m_Writer.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-			//read the data, this uses the read
+			//read the data back, the xml is now a string
 			StreamReader sr = new StreamReader(m_Writer.BaseStream);
-			
-			//add more text then...xml is now a string
-			String xml = sr.ReadToEnd(); 	
-			
-			//this is the result
-			return xml;
+			return sr.ReadToEnd();
 		}
 
 		
