@@ -23,9 +23,9 @@ namespace tsObjectXmlTranslator
 	
 			string fn =  Paths.AssemblyFullPath(assemblyName);
 
-			Assembly ms = Assembly.LoadFrom(fn);
+			Assembly assembly = Assembly.LoadFrom(fn);
 
-			Module[] modules = ms.GetModules();
+			Module[] modules = assembly.GetModules();
 			if (modules == null) {return null;}
 
 			//get the file and all its types
